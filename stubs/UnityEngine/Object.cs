@@ -68,6 +68,7 @@ namespace UnityEngine {
             return c;
         }
         public T GetComponent<T> () => components.OfType<T> ().FirstOrDefault ();
+        public T[] GetComponents<T> () => components.OfType<T> ().ToArray ();
         public T GetComponentInChildren<T> () => GetComponentsInChildren<T> ().FirstOrDefault ();
         // As in Unity, objects inactive in the hierarchy are left out unless asked for.
         public T[] GetComponentsInChildren<T> (bool includeInactive = false) {
