@@ -21,10 +21,9 @@ public class FinishLineScript : MonoBehaviour
         Debug.Log("Something Entered : " + other.name);
         if (other.CompareTag("Ball"))
         {
-            // StartCoroutine runs the coroutine up to its first yield, including its own
-            // LevelComplete call, before the next line runs.
+            // StartCoroutine runs the coroutine up to its first yield, including its
+            // LevelComplete call, so the level is completed once.
             StartCoroutine(CenterBall(other.gameObject));
-            GameManager.instance.LevelComplete();
         }
     }
 

@@ -15,8 +15,16 @@ static class Scene {
         SceneManager.LoadScene (0);
         Host.Frames (1);
     }
+    /// <summary>Loads the scene, starts a run and runs a frame; returns the run's ball.</summary>
+    public static GameObject StartRun (PlayerData saved = null) {
+        Load (saved);
+        GameManager.instance.OnGameStart ();
+        Host.Frames (1);
+        return GameManager.instance.ballsList[0].gameObject;
+    }
     public static GameObject Find (string name) => Host.Find (name);
     public static string Text (string name) => Host.Find (name).GetComponent<TextMeshProUGUI> ().text;
+    public static void Seconds (float seconds) => Host.Frames ((int) System.Math.Round (seconds / Time.deltaTime));
     /// <summary>A private field's value, as the inspector shows it.</summary>
     public static T Field<T> (object target, string name) =>
         (T) target.GetType ().GetField (name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue (target);
