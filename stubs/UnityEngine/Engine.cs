@@ -161,7 +161,7 @@ namespace UnityEngine {
             return (T) map[original];
         }
         static GameObject CopyTree (Transform from, Dictionary<Object, Object> map) {
-            var go = new GameObject (from.name) { tag = from.tag };
+            var go = new GameObject (from.name) { tag = from.gameObject.tag };
             go.SetActive (from.gameObject.activeSelf);
             go.transform.localPosition = from.localPosition;
             go.transform.localScale = from.localScale;

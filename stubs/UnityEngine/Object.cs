@@ -70,16 +70,16 @@ namespace UnityEngine {
         public T GetComponent<T> () => components.OfType<T> ().FirstOrDefault ();
         public T[] GetComponents<T> () => components.OfType<T> ().ToArray ();
         public T GetComponentInChildren<T> () => GetComponentsInChildren<T> ().FirstOrDefault ();
-        // As in Unity, objects inactive in the hierarchy are left out unless asked for.
-        public T[] GetComponentsInChildren<T> (bool includeInactive = false) {
+        // As in Unity, objects inactive in the hierarchy are left out.
+        public T[] GetComponentsInChildren<T> () {
             var found = new List<T> ();
-            Collect (transform, found, includeInactive);
+            Collect (transform, found);
             return found.ToArray ();
         }
-        static void Collect<T> (Transform t, List<T> found, bool includeInactive) {
-            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+        static void Collect<T> (Transform t, List<T> found) {
+            if (!t.gameObject.activeInHierarchy) return;
             found.AddRange (t.gameObject.components.OfType<T> ());
-            foreach (Transform child in t.children.ToArray ()) Collect (child, found, includeInactive);
+            foreach (Transform child in t.children) Collect (child, found);
         }
     }
 
@@ -87,11 +87,9 @@ namespace UnityEngine {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag (string t) => gameObject.CompareTag (t);
         public T GetComponent<T> () => gameObject.GetComponent<T> ();
-        public T GetComponentInChildren<T> () => gameObject.GetComponentInChildren<T> ();
-        public T[] GetComponentsInChildren<T> (bool includeInactive = false) => gameObject.GetComponentsInChildren<T> (includeInactive);
+        public T[] GetComponentsInChildren<T> () => gameObject.GetComponentsInChildren<T> ();
         public T GetComponentInParent<T> () {
             for (Transform t = transform; t != null; t = t.parent) {
                 T found = t.gameObject.GetComponent<T> ();
@@ -127,7 +125,6 @@ namespace UnityEngine {
             m_Parent = value;
             value?.children.Add (this);
         }
-        public int childCount => children.Count;
         public Transform GetChild (int index) => children[index];
         public void Translate (Vector3 translation) => position += translation;
         public void Rotate (Vector3 eulers) => eulerAngles += eulers;

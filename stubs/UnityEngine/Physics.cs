@@ -5,7 +5,7 @@ using System;
 namespace UnityEngine {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8 }
+    public enum RigidbodyConstraints { None = 0, FreezePositionY = 4 }
 
     public class Rigidbody : Component {
         public Vector3 velocity { get; set; }

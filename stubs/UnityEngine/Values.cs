@@ -41,7 +41,6 @@ namespace UnityEngine {
             t = Mathf.Clamp01 (t);
             return new Color (a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-        public override string ToString () => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public static class Mathf {
@@ -66,13 +65,11 @@ namespace UnityEngine {
     public static class Time {
         /// <summary>Every frame is one fixed step.</summary>
         public static float deltaTime => Engine.step;
-        public static float time => (float) Engine.time;
         public static float timeSinceLevelLoad => (float) (Engine.time - Engine.levelLoadTime);
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount => Engine.frameCount;
     }
 
-    public enum KeyCode { S = 115, UpArrow = 273, DownArrow = 274, Mouse0 = 323, Mouse1, Mouse2 }
+    public enum KeyCode { S = 115, UpArrow = 273, DownArrow = 274, Mouse0 = 323 }
 
     /// <summary>Fed by the host (Host.Key, Host.Press, Host.MousePosition); a press or release shows for one frame.</summary>
     public static class Input {
@@ -81,10 +78,8 @@ namespace UnityEngine {
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetKey (KeyCode key) => held.Contains (key);
         public static bool GetKeyDown (KeyCode key) => down.Contains (key);
-        public static bool GetKeyUp (KeyCode key) => up.Contains (key);
-        public static bool GetMouseButton (int button) => GetKey (KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown (int button) => GetKeyDown (KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp (int button) => GetKeyUp (KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp (int button) => up.Contains (KeyCode.Mouse0 + button);
 
         internal static void SetKey (KeyCode key, bool pressed, bool forOneFrame = false) {
             if (pressed ? held.Add (key) : held.Remove (key)) (pressed ? nextDown : nextUp).Add (key);
