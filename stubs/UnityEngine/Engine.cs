@@ -56,7 +56,7 @@ namespace UnityEngine {
         }
 
         static bool Runs (MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy && IsLive (mb.gameObject);
-        static MonoBehaviour[] Behaviours () => objects.ToArray ().SelectMany (go => go.components.OfType<MonoBehaviour> ()).ToArray ();
+        static MonoBehaviour[] Behaviours () => objects.SelectMany (go => go.components.OfType<MonoBehaviour> ()).ToArray ();
         static void Each (string message) {
             foreach (MonoBehaviour mb in Behaviours ()) {
                 if (mb.started && Runs (mb)) Send (mb, message);
@@ -148,7 +148,7 @@ namespace UnityEngine {
             copying = true;
             try {
                 copy = CopyTree (source.transform, map);
-                foreach (var pair in map.ToArray ()) {
+                foreach (var pair in map) {
                     if (pair.Key is Component from && !(from is Transform)) CopyFields (from, pair.Value, map);
                 }
             } finally {
