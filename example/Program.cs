@@ -77,19 +77,14 @@ public static class Example {
         go.transform.localPosition = at;
         return go;
     }
-    static T Add<T> (string name, Transform parent = null, Vector3 at = default, string tag = "Untagged", bool active = true) where T : Component, new () =>
-        Make (name, parent, at, tag, active).AddComponent<T> ();
+    static T Add<T> (string name, Transform parent = null) where T : Component, new () => Make (name, parent).AddComponent<T> ();
     static Material Mat (string name) => new Material (shader) { name = name };
     static T Rendered<T> (GameObject go, string material) where T : Renderer, new () {
         T renderer = go.AddComponent<T> ();
         renderer.material = Mat (material);
         return renderer;
     }
-    static Collider Solid (GameObject go, bool trigger = false) {
-        Collider collider = go.AddComponent<Collider> ();
-        collider.isTrigger = trigger;
-        return collider;
-    }
+    static void Solid (GameObject go, bool trigger = false) => go.AddComponent<Collider> ().isTrigger = trigger;
     static AudioSource Sound (string name, Transform parent, float length = 1f) {
         AudioSource source = Add<AudioSource> (name, parent);
         source.clip = Host.MakeAudioClip (name, length);
