@@ -28,7 +28,7 @@ public class BumperScript : MonoBehaviour
     {
         if (move)
         {
-            newPos = transform.localPosition;
+            newPos = transform.position;
             // z swings within startPos.z ± moveAmount; a multiplier of 1 gives one cycle about
             // every 6.28 s.
             newPos.z = startPos.z + (Mathf.Sin((Time.timeSinceLevelLoad) * movementMultiplier)) * moveAmount;

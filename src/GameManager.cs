@@ -116,15 +116,15 @@ public class GameManager : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Input is read in FixedUpdate, so a press or release that happens between physics steps can
-    /// be missed.
+    /// Input is read in FixedUpdate from the held mouse state, so a press or release that happens
+    /// between physics steps is not missed.
     /// </summary>
     void FixedUpdate () {
         if (isPlaying) {
-            if (Input.GetMouseButtonDown (0)) {
+            if (Input.GetMouseButton (0) && !isTouching) {
                 isTouching = true;
                 startTouchPos = Input.mousePosition;
-            } else if (Input.GetMouseButtonUp (0)) {
+            } else if (!Input.GetMouseButton (0)) {
                 isTouching = false;
             }
             if (isTouching) {
@@ -389,6 +389,7 @@ public class GameManager : MonoBehaviour {
     public void PlayLevel (string lvlNumString) {
         AdManager.instance.watchAdSaftyNet.SetActive (false);
         coinDisplayGo.SetActive (false);
+        coinsCollectedThisRun = 0;
         CallUI ("Play");
         // int.Parse throws on text that is not a number. The level is saved before it is built.
         int lvlNum = int.Parse (lvlNumString);

@@ -168,7 +168,7 @@ public class MusicManager : MonoBehaviour {
             tracks[trackNum].loop.Play ();
             tracks[trackNum].loop.volume = 1f;
             Debug.Log ("Starting Loop : " + (tracks[trackNum].loop.clip.length - fadeTime));
-            yield return new WaitForSeconds (tracks[trackNum].loop.clip.length - fadeTime * Time.timeScale);
+            yield return new WaitForSeconds (tracks[trackNum].loop.clip.length * Time.timeScale - fadeTime);
         }
         //fade out
         float t = 0;

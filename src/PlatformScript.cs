@@ -40,14 +40,14 @@ public class PlatformScript : MonoBehaviour
     {
         if (GameManager.instance.isPlaying == true)
         {
-            // The button-down check runs in FixedUpdate, so a press that lands between physics
-            // steps can be missed.
-            if (Input.GetMouseButtonDown(0) && GameManager.instance.isPlaying == true)
+            // The held state is read, not the one-frame down and up edges, so a press or release
+            // that lands between physics steps is not missed.
+            if (Input.GetMouseButton(0) && !isTouching && GameManager.instance.isPlaying == true)
             {
                 isTouching = true;
                 startTouchPos = Input.mousePosition;
             }
-            else if (Input.GetMouseButtonUp(0))
+            else if (!Input.GetMouseButton(0))
             {
                 isTouching = false;
             }

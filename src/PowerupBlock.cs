@@ -28,13 +28,13 @@ public class PowerupBlock : MonoBehaviour, IBlock
     }
 
     /// <summary>
-    /// Unlike ObsScript there is no activation flag, so any further ball contact before destruction
-    /// runs OnBallHit again.
+    /// OnBallHit disables the collider, so a further ball contact in the same step, before the
+    /// block is destroyed, does not run it again.
     /// </summary>
     public void OnCollision(Collision collision)
     {
         UnityEngine.Debug.Log("I Feel Something : " + collision.gameObject.name);
-        if (collision.gameObject.CompareTag("Ball"))
+        if (collision.gameObject.CompareTag("Ball") && GetComponent<Collider>().enabled)
         {
             // The collision is stored because OnBallHit takes no collision argument and reads it
             // from this field.

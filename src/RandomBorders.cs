@@ -49,10 +49,10 @@ public class RandomBorders : MonoBehaviour
         {
             GameManager.instance.wallHitAudio.Play();
             GameManager.instance.AwardScore(50);
-            // Coins are paid on every ball hit, since containsCoins is never cleared; only the
-            // colour goes back to normal.
+            // A coin wall pays once: it goes back to its normal colour and holds no more coins.
             if (containsCoins) 
             {
+                containsCoins = false;
                 StartCoroutine(SwitchColor(regularCol));
                 GameManager.instance.CurrencyCollected(10);
             }

@@ -234,6 +234,9 @@ public class GameplayTests {
         Host.Collide (right.gameObject, ball);
         Assert.Equal ("100", Scene.Text ("ScoreText"));
         Assert.Equal (20, Scene.Field<int> (gm, "coinsCollectedThisRun"));
+        Host.Collide (right.gameObject, ball);
+        Assert.Equal ("150", Scene.Text ("ScoreText"));
+        Assert.Equal (20, Scene.Field<int> (gm, "coinsCollectedThisRun"));
         Vector3 size = Scene.Find ("LeftWallGraphics").transform.localScale;
         Assert.InRange (size.x, 0.8f, 1.4f);
         Assert.InRange (size.y, 0.8f, 1.4f);

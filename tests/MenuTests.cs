@@ -33,7 +33,9 @@ public class MenuTests {
     [Fact]
     public void PlayLevelSavesBuildsAndStartsTheLevelAndRejectsText () {
         Scene.Load ();
+        gm.CurrencyCollected ();
         gm.PlayLevel ("2");
+        Assert.Equal (0, Scene.Field<int> (gm, "coinsCollectedThisRun"));
         Assert.Equal (2, ES2.Load<PlayerData> ("PlayerData").lastLevel);
         Assert.Equal ("Level2(Clone)", LevelManager.instance.currentLevel.levelGo.name);
         Assert.True (gm.isPlaying);

@@ -71,34 +71,31 @@ namespace UnityEngine {
 
     public enum KeyCode { S = 115, UpArrow = 273, DownArrow = 274, Mouse0 = 323 }
 
-    /// <summary>Fed by the host (Host.Key, Host.Press, Host.MousePosition); a press or release shows for one frame.</summary>
+    /// <summary>Fed by the host (Host.Key, Host.Press, Host.MousePosition); a press shows as down for one frame.</summary>
     public static class Input {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode> (), down = new HashSet<KeyCode> (), up = new HashSet<KeyCode> ();
-        static readonly HashSet<KeyCode> nextDown = new HashSet<KeyCode> (), nextUp = new HashSet<KeyCode> (), releaseAfterFrame = new HashSet<KeyCode> ();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode> (), down = new HashSet<KeyCode> ();
+        static readonly HashSet<KeyCode> nextDown = new HashSet<KeyCode> (), releaseAfterFrame = new HashSet<KeyCode> ();
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetKey (KeyCode key) => held.Contains (key);
         public static bool GetKeyDown (KeyCode key) => down.Contains (key);
-        public static bool GetMouseButtonDown (int button) => GetKeyDown (KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp (int button) => up.Contains (KeyCode.Mouse0 + button);
+        public static bool GetMouseButton (int button) => GetKey (KeyCode.Mouse0 + button);
 
         internal static void SetKey (KeyCode key, bool pressed, bool forOneFrame = false) {
-            if (pressed ? held.Add (key) : held.Remove (key)) (pressed ? nextDown : nextUp).Add (key);
+            if (!pressed) held.Remove (key);
+            else if (held.Add (key)) nextDown.Add (key);
             if (forOneFrame) releaseAfterFrame.Add (key);
         }
         internal static void BeginFrame () {
             down.UnionWith (nextDown);
-            up.UnionWith (nextUp);
             nextDown.Clear ();
-            nextUp.Clear ();
         }
         internal static void EndFrame () {
             down.Clear ();
-            up.Clear ();
             foreach (KeyCode key in releaseAfterFrame) SetKey (key, false);
             releaseAfterFrame.Clear ();
         }
         internal static void Reset () {
-            foreach (var set in new[] { held, down, up, nextDown, nextUp, releaseAfterFrame }) set.Clear ();
+            foreach (var set in new[] { held, down, nextDown, releaseAfterFrame }) set.Clear ();
             mousePosition = Vector3.zero;
         }
     }
