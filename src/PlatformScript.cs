@@ -54,8 +54,8 @@ public class PlatformScript : MonoBehaviour
             if (isTouching && currentTouchPos != Input.mousePosition)
             {
                 currentTouchPos = Input.mousePosition;
-                // The drag is measured against the previous step's mouse position, because line
-                // 232 resets the start every step, so the move speed follows mouse speed.
+                // The drag is measured against the previous step's mouse position, because the
+                // start is reset at the end of every step, so the move speed follows mouse speed.
                 float diff = (currentTouchPos.y) - (startTouchPos.y);
                 if (diff > 1)
                 {
