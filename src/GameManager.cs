@@ -280,8 +280,8 @@ public class GameManager : MonoBehaviour {
         ActivateSaftynet (false);
         // Compares fractions of destroyable blocks. For example, needing 30 of 40 gives 0.75;
         // breaking 28 gives 0.7, so the run counts as a loss.
-        float levelNeeded = (float) LevelManager.instance.currentLevel.blocksNeeded / (float) LevelManager.instance.currentLevel.totalBlocks;
-        float blocksDestroyed = (float) LevelManager.instance.blocksDestroyed / (float) LevelManager.instance.currentLevel.totalBlocks;
+        float levelNeeded = (float) LevelManager.instance.currentLevel.blocksNeeded / LevelManager.instance.currentLevel.totalBlocks;
+        float blocksDestroyed = (float) LevelManager.instance.blocksDestroyed / LevelManager.instance.currentLevel.totalBlocks;
         if (levelNeeded > blocksDestroyed) {
             Debug.Log ("Lost Due to Not enough Blocks Broken");
             Lose ();
