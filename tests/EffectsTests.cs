@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// Jobs 21 and 22: the post-processing material cache and the wheel sample, which need no scene.
+// The post-processing material cache and the wheel sample, which need no scene.
 public class EffectsTests {
     public EffectsTests () => Host.Reset ();
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
-// Jobs 3 to 11: steering, paddle and ball, blocks, power-ups, explosions, coins and walls, bumpers,
+// Steering, paddle and ball, blocks, power-ups, explosions, coins and walls, bumpers,
 // losing and finishing, through the example's scene.
 public class GameplayTests {
     static GameManager gm => GameManager.instance;

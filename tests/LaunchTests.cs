@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
-// Jobs 1 and 2: the launch and the start of a run, through the example's scene.
+// The launch and the start of a run, through the example's scene.
 public class LaunchTests {
     [Fact]
     public void LaunchWithoutASaveShowsLevelOneAndTheStartingBalance () {

@@ -6,7 +6,7 @@ using UnityEngine.Analytics;
 using UnityEngine.Audio;
 using Xunit;
 
-// Jobs 12 to 20: ads, level select and restart, player data, skins, music and settings, analytics,
+// Ads, level select and restart, player data, skins, music and settings, analytics,
 // the camera, bullets and rating, through the example's scene.
 public class MenuTests {
     static GameManager gm => GameManager.instance;
