@@ -24,7 +24,7 @@ public class GameplayTests {
     [Fact]
     public void SteeringMovesTheShapeForwardEachFrameAndSidewaysWithADrag () {
         Scene.StartRun ();
-        Transform shape = Scene.Find ("Shape").transform;
+        Transform shape = Host.Find ("Shape").transform;
         float z = shape.position.z;
         Host.Frames (3);
         Assert.Equal (z + 3f, shape.position.z, 4);
@@ -37,7 +37,7 @@ public class GameplayTests {
     [InlineData (-12f, 0f, -10f)]
     public void SteeringPastTheBorderSetsTheShapeBackOnIt (float x, float drag, float border) {
         Scene.StartRun ();
-        Transform shape = Scene.Find ("Shape").transform;
+        Transform shape = Host.Find ("Shape").transform;
         shape.position = new Vector3 (x, 0, 0);
         Drag (new Vector3 (100, 100, 0), new Vector3 (100 + drag, 100, 0));
         Assert.Equal (border, shape.position.x);
@@ -46,7 +46,7 @@ public class GameplayTests {
     [Fact]
     public void DraggingUpMovesThePaddleOnZUpToItsForwardLimit () {
         Scene.StartRun ();
-        Transform paddle = Scene.Find ("Paddle").transform;
+        Transform paddle = Host.Find ("Paddle").transform;
         Drag (new Vector3 (100, 100, 0), new Vector3 (100, 150, 0));
         Assert.Equal (1f, paddle.localPosition.z, 4);
         Drag (new Vector3 (100, 100, 0), new Vector3 (100, 600, 0), 10);
@@ -56,7 +56,7 @@ public class GameplayTests {
     [Fact]
     public void ThePaddleBouncesTheBallAndTheBallIsHeldToItsMaxSpeed () {
         GameObject ball = Scene.StartRun ();
-        GameObject paddle = Scene.Find ("Paddle");
+        GameObject paddle = Host.Find ("Paddle");
         Rigidbody rb = ball.GetComponent<Rigidbody> ();
         Assert.True (rb.isKinematic);
         Vector3 expected = (ball.transform.position - paddle.transform.position) / 4 + Vector3.forward;
@@ -72,7 +72,7 @@ public class GameplayTests {
     [Fact]
     public void ABallBreaksARegularBlockOnceFor125 () {
         GameObject ball = Scene.StartRun ();
-        GameObject block = Scene.Find ("Block1");
+        GameObject block = Host.Find ("Block1");
         Assert.True (Host.Collide (block, ball));
         Assert.Equal ("125", Scene.Text ("ScoreText"));
         Assert.Equal (1, Broken);
@@ -80,17 +80,17 @@ public class GameplayTests {
         Host.Frames (1);
         Assert.True (block == null);
         Assert.Equal (1, Broken);
-        Assert.True (Scene.Find ("Block1Particles").GetComponent<ParticleSystem> ().isPlaying);
+        Assert.True (Host.Find ("Block1Particles").GetComponent<ParticleSystem> ().isPlaying);
     }
 
     [Fact]
     public void AnExplodingBlockLeavesItsExplosionDetachedForTwoSeconds () {
         GameObject ball = Scene.StartRun ();
-        GameObject block = Scene.Find ("ExplodingBlock");
+        GameObject block = Host.Find ("ExplodingBlock");
         Vector3 at = block.transform.position;
         Host.Collide (block, ball);
         Host.Frames (1);
-        GameObject explosion = Scene.Find ("ExplodingBlockExplosion");
+        GameObject explosion = Host.Find ("ExplodingBlockExplosion");
         Assert.True (block == null);
         Assert.True (explosion.activeSelf);
         Assert.Null (explosion.transform.parent);
@@ -105,7 +105,7 @@ public class GameplayTests {
     [InlineData ("PowerupBlock")]
     public void ThePlayerTouchingABlockLosesTheRun (string block) {
         Scene.StartRun ();
-        Host.Collide (Scene.Find (block), Scene.Find ("Paddle"));
+        Host.Collide (Host.Find (block), Host.Find ("Paddle"));
         Assert.False (gm.isPlaying);
         Assert.Contains (("Level Failed", (object) 1), Analytics.sent);
     }
@@ -113,12 +113,12 @@ public class GameplayTests {
     [Fact]
     public void GlassBreaksAndTheIndestructibleBlockIgnoresTheBall () {
         GameObject ball = Scene.StartRun ();
-        GameObject glass = Scene.Find ("Glass"), steel = Scene.Find ("Steel");
+        GameObject glass = Host.Find ("Glass"), steel = Host.Find ("Steel");
         Host.Collide (glass, ball);
         Host.Collide (steel, ball);
         Host.Frames (1);
         Assert.True (glass == null);
-        Assert.True (Scene.Find ("GlassParticles").GetComponent<ParticleSystem> ().isPlaying);
+        Assert.True (Host.Find ("GlassParticles").GetComponent<ParticleSystem> ().isPlaying);
         Assert.True (steel);
         Assert.True (gm.isPlaying);
     }
@@ -126,11 +126,11 @@ public class GameplayTests {
     [Fact]
     public void APowerupBlockLeavesAPowerupOfItsOwnTypeUnderTheLevel () {
         GameObject ball = Scene.StartRun ();
-        GameObject block = Scene.Find ("PowerupBlock");
+        GameObject block = Host.Find ("PowerupBlock");
         Host.Collide (block, ball);
-        GameObject powerup = Scene.Find ("Powerup(Clone)");
+        GameObject powerup = Host.Find ("Powerup(Clone)");
         Assert.Equal (PowerupSettings.PowerupType.ExtraBall, powerup.GetComponent<Powerup> ().currentPowerup.type);
-        Assert.True (Scene.Find ("ExtraBallGraphics").activeSelf);
+        Assert.True (Host.Find ("ExtraBallGraphics").activeSelf);
         Assert.Same (LevelManager.instance.currentLevel.levelGo.transform, powerup.transform.parent);
         Assert.Equal (block.transform.position, powerup.transform.position);
         Assert.Equal ("125", Scene.Text ("ScoreText"));
@@ -151,39 +151,39 @@ public class GameplayTests {
         Host.Trigger (powerup, ball);
         Host.Frames (1);
         Assert.True (powerup);
-        Assert.False (Scene.Find ("SafetyNet").activeSelf);
-        Host.Trigger (powerup, Scene.Find ("Paddle"));
+        Assert.False (Host.Find ("SafetyNet").activeSelf);
+        Host.Trigger (powerup, Host.Find ("Paddle"));
         Host.Frames (1);
         Assert.True (powerup == null);
-        Assert.True (Scene.Find ("SafetyNet").activeSelf);
+        Assert.True (Host.Find ("SafetyNet").activeSelf);
     }
 
     [Fact]
     public void TheShooterFiresFromEachGunInTurnForEightSeconds () {
         Scene.StartRun ();
-        Host.Trigger (Powerup (PowerupSettings.PowerupType.Shooter), Scene.Find ("Paddle"));
+        Host.Trigger (Powerup (PowerupSettings.PowerupType.Shooter), Host.Find ("Paddle"));
         Host.Frames (1);
-        Assert.Equal (-1f, Scene.Find ("Projectile(Clone)").transform.position.x);
+        Assert.Equal (-1f, Host.Find ("Projectile(Clone)").transform.position.x);
         Scene.Seconds (1f);
-        Assert.Equal (1f, Scene.Find ("Projectile(Clone)").transform.position.x);
+        Assert.Equal (1f, Host.Find ("Projectile(Clone)").transform.position.x);
         Scene.Seconds (6.5f);
-        GameObject last = Scene.Find ("Projectile(Clone)");
+        GameObject last = Host.Find ("Projectile(Clone)");
         Scene.Seconds (2f);
-        Assert.Same (last, Scene.Find ("Projectile(Clone)"));
+        Assert.Same (last, Host.Find ("Projectile(Clone)"));
 
         Host.Press (KeyCode.S);
         Host.Frames (1);
-        Assert.NotSame (last, Scene.Find ("Projectile(Clone)"));
+        Assert.NotSame (last, Host.Find ("Projectile(Clone)"));
     }
 
     [Fact]
     public void ExtraBallAddsTwoToFourBallsAndExplosionBallLastsTenSeconds () {
         GameObject ball = Scene.StartRun ();
-        Host.Trigger (Powerup (PowerupSettings.PowerupType.ExtraBall), Scene.Find ("Paddle"));
+        Host.Trigger (Powerup (PowerupSettings.PowerupType.ExtraBall), Host.Find ("Paddle"));
         Host.Frames (1);
         Assert.InRange (gm.ballsList.Count, 3, 5);
 
-        Host.Trigger (Powerup (PowerupSettings.PowerupType.ExplosionBall), Scene.Find ("Paddle"));
+        Host.Trigger (Powerup (PowerupSettings.PowerupType.ExplosionBall), Host.Find ("Paddle"));
         Assert.All (gm.ballsList, b => Assert.True (b.isExplosive));
         Scene.Seconds (9.9f);
         Assert.True (ball.GetComponent<BallScript> ().isExplosive);
@@ -196,19 +196,19 @@ public class GameplayTests {
         GameObject ball = Scene.StartRun ();
         StartExplosive (ball);
         var point = new Vector3 (-2, 1, 39.5f);
-        Host.Collide (Scene.Find ("Block1"), ball, point);
-        GameObject explosion = Scene.Find ("Explosion(Clone)");
+        Host.Collide (Host.Find ("Block1"), ball, point);
+        GameObject explosion = Host.Find ("Explosion(Clone)");
         Assert.Equal (point, explosion.transform.position);
         Assert.Null (explosion.transform.parent);
 
-        Host.Trigger (explosion, Scene.Find ("Block2"));
-        Host.Trigger (explosion, Scene.Find ("ExplodingBlock"));
-        Object.Destroy (Scene.Find ("ExplodingBlock"));
+        Host.Trigger (explosion, Host.Find ("Block2"));
+        Host.Trigger (explosion, Host.Find ("ExplodingBlock"));
+        Object.Destroy (Host.Find ("ExplodingBlock"));
         Scene.Seconds (0.18f);
         Assert.Equal (1, Broken);
         Scene.Seconds (0.14f);
         Assert.Equal (2, Broken);
-        Assert.True (Scene.Find ("Block2") == null);
+        Assert.True (Host.Find ("Block2") == null);
     }
     static void StartExplosive (GameObject ball) {
         BallScript script = ball.GetComponent<BallScript> ();
@@ -218,14 +218,14 @@ public class GameplayTests {
     [Fact]
     public void ACoinGoesToTheRunsTallyAndWallHitsScoreAndPayOnCoinWalls () {
         GameObject ball = Scene.StartRun ();
-        GameObject coin = Scene.Find ("Coin");
+        GameObject coin = Host.Find ("Coin");
         Host.Trigger (ball, coin);
         Host.Frames (1);
         Assert.True (coin == null);
         Assert.Equal (10, Scene.Field<int> (gm, "coinsCollectedThisRun"));
         Assert.Equal ("75", Scene.Text ("CurrencyText"));
 
-        RandomBorders left = Scene.Find ("LeftWall").GetComponent<RandomBorders> (), right = Scene.Find ("RightWall").GetComponent<RandomBorders> ();
+        RandomBorders left = Host.Find ("LeftWall").GetComponent<RandomBorders> (), right = Host.Find ("RightWall").GetComponent<RandomBorders> ();
         Host.Set (left, "containsCoins", false);
         Host.Set (right, "containsCoins", true);
         Host.Collide (left.gameObject, ball);
@@ -237,7 +237,7 @@ public class GameplayTests {
         Host.Collide (right.gameObject, ball);
         Assert.Equal ("150", Scene.Text ("ScoreText"));
         Assert.Equal (20, Scene.Field<int> (gm, "coinsCollectedThisRun"));
-        Vector3 size = Scene.Find ("LeftWallGraphics").transform.localScale;
+        Vector3 size = Host.Find ("LeftWallGraphics").transform.localScale;
         Assert.InRange (size.x, 0.8f, 1.4f);
         Assert.InRange (size.y, 0.8f, 1.4f);
     }
@@ -245,7 +245,7 @@ public class GameplayTests {
     [Fact]
     public void TheBumperSwaysOnZBouncesBallsAwayAndFlashesGreen () {
         GameObject ball = Scene.StartRun ();
-        GameObject bumper = Scene.Find ("Bumper");
+        GameObject bumper = Host.Find ("Bumper");
         float[] z = Enumerable.Range (0, 200).Select (_ => { Host.Frames (1); return bumper.transform.position.z; }).ToArray ();
         Assert.InRange (z.Min (), 69f, 70f);
         Assert.InRange (z.Max (), 70f, 71f);
@@ -265,7 +265,7 @@ public class GameplayTests {
     [Fact]
     public void TheObstacleSwaysOnX () {
         Scene.StartRun ();
-        Transform mover = Scene.Find ("Mover").transform;
+        Transform mover = Host.Find ("Mover").transform;
         float[] x = Enumerable.Range (0, 400).Select (_ => { Host.Frames (1); return mover.position.x; }).ToArray ();
         Assert.InRange (x.Min (), -1f, -0.9f);
         Assert.InRange (x.Max (), 0.9f, 1f);
@@ -276,7 +276,7 @@ public class GameplayTests {
         GameObject ball = Scene.StartRun ();
         GameObject second = Object.Instantiate (Scene.Field<GameObject> (gm, "ballPrefab"));
         Host.Frames (1);
-        GameObject border = Scene.Find ("BottomBorder");
+        GameObject border = Host.Find ("BottomBorder");
         Host.Trigger (ball, border);
         Assert.True (gm.isPlaying);
         Assert.Single (gm.ballsList);
@@ -285,11 +285,11 @@ public class GameplayTests {
         Assert.False (gm.isPlaying);
         Assert.Contains (("Level Failed", (object) 1), Analytics.sent);
         Scene.Seconds (1.9f);
-        Assert.False (Scene.Find ("CoinDisplay").activeSelf);
+        Assert.False (Host.Find ("CoinDisplay").activeSelf);
         Scene.Seconds (0.2f);
-        Assert.True (Scene.Find ("SummaryStart").activeSelf);
-        Assert.True (Scene.Find ("CoinDisplay").activeSelf);
-        Assert.True (Scene.Find ("WatchAdButton").activeSelf);
+        Assert.True (Host.Find ("SummaryStart").activeSelf);
+        Assert.True (Host.Find ("CoinDisplay").activeSelf);
+        Assert.True (Host.Find ("WatchAdButton").activeSelf);
     }
 
     [Fact]
@@ -297,10 +297,10 @@ public class GameplayTests {
         GameObject ball = Scene.StartRun ();
         Assert.Equal (5, LevelManager.instance.currentLevel.totalBlocks);
         Assert.Equal (1, LevelManager.instance.currentLevel.coinsInLevel);
-        Host.Collide (Scene.Find ("Block1"), ball);
-        Host.Collide (Scene.Find ("Block2"), ball);
-        Host.Trigger (ball, Scene.Find ("Coin"));
-        GameObject finish = Scene.Find ("FinishLine");
+        Host.Collide (Host.Find ("Block1"), ball);
+        Host.Collide (Host.Find ("Block2"), ball);
+        Host.Trigger (ball, Host.Find ("Coin"));
+        GameObject finish = Host.Find ("FinishLine");
         Host.Trigger (ball, finish);
         Assert.Equal ("85", Scene.Text ("CurrencyText"));
         Assert.Equal ("Level 1 Complete", Scene.Text ("LevelEndText"));
@@ -313,8 +313,8 @@ public class GameplayTests {
     [Fact]
     public void FinishingWithTooFewBlocksLosesTheRun () {
         GameObject ball = Scene.StartRun ();
-        Host.Collide (Scene.Find ("Block1"), ball);
-        Host.Trigger (ball, Scene.Find ("FinishLine"));
+        Host.Collide (Host.Find ("Block1"), ball);
+        Host.Trigger (ball, Host.Find ("FinishLine"));
         Assert.False (gm.isPlaying);
         Assert.Equal ("", Scene.Text ("LevelEndText"));
         Assert.Equal ("75", Scene.Text ("CurrencyText"));

@@ -28,7 +28,7 @@ public class LaunchTests {
         Scene.Load ();
         GameManager.instance.AwardScore (125);
         GameObject launchedLevel = LevelManager.instance.currentLevel.levelGo;
-        Scene.Find ("WatchAdButton").SetActive (true);
+        Host.Find ("WatchAdButton").SetActive (true);
 
         GameManager.instance.OnGameStart ();
         Host.Frames (1);
@@ -39,8 +39,8 @@ public class LaunchTests {
         BallScript ball = Assert.Single (GameManager.instance.ballsList);
         Assert.Equal (new Vector3 (0, 1.25f, 25f), ball.transform.position);
         Assert.Contains (("Level Started", (object) 1), Analytics.sent);
-        Assert.False (Scene.Find ("WatchAdButton").activeSelf);
-        Assert.False (Scene.Find ("SettingsPanel").GetComponent<Animator> ().GetBool ("State"));
+        Assert.False (Host.Find ("WatchAdButton").activeSelf);
+        Assert.False (Host.Find ("SettingsPanel").GetComponent<Animator> ().GetBool ("State"));
         Assert.True (GameManager.instance.isPlaying);
     }
 
@@ -50,7 +50,7 @@ public class LaunchTests {
     public void PastLevelTenTheShapeGraphicsGoToUnitScaleAndTheBorderToNine (int level, float scaleX, float border) {
         Scene.Load (new PlayerData (level, 75));
         GameManager.instance.OnGameStart ();
-        Assert.Equal (scaleX, Scene.Find ("ShapeGraphics").transform.localScale.x);
+        Assert.Equal (scaleX, Host.Find ("ShapeGraphics").transform.localScale.x);
         Assert.Equal (border, Scene.Field<float> (GameManager.instance, "xBorder"));
     }
 }

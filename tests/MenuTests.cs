@@ -49,7 +49,7 @@ public class MenuTests {
         first.Restart ();
         Assert.True (first == null);
         Assert.NotSame (first, gm);
-        Assert.Same (Scene.Find ("GameManager"), gm.gameObject);
+        Assert.Same (Host.Find ("GameManager"), gm.gameObject);
     }
 
     [Fact]
@@ -83,14 +83,14 @@ public class MenuTests {
         data.ownedItems.AddRange (new[] { 1, 3 });
         GameObject ball = Scene.StartRun (data);
         ShopManager shop = ShopManager.instance;
-        Assert.Same (shop.GetItemByID (1).saleMat, Scene.Find ("BallGraphic").GetComponent<MeshRenderer> ().material);
+        Assert.Same (shop.GetItemByID (1).saleMat, Host.Find ("BallGraphic").GetComponent<MeshRenderer> ().material);
         Assert.Same (shop.GetItemByID (3).saleMat, ball.GetComponent<TrailRenderer> ().material);
-        Material[] platform = Scene.Find ("Paddle").GetComponent<MeshRenderer> ().materials;
+        Material[] platform = Host.Find ("Paddle").GetComponent<MeshRenderer> ().materials;
         Assert.Equal ("PlatformBase", platform[0].name);
         Assert.Same (shop.GetItemByID (2).saleMat, platform[1]);
         gm.SetupPlayerMats ();
         Assert.Same (shop.GetItemByID (1).saleMat, ball.GetComponent<MeshRenderer> ().material);
-        Assert.Same (shop.GetItemByID (3).saleMat, Scene.Find ("Trail").GetComponent<TrailRenderer> ().material);
+        Assert.Same (shop.GetItemByID (3).saleMat, Host.Find ("Trail").GetComponent<TrailRenderer> ().material);
         Assert.True (shop.GetItemByID (1).isOwned);
         Assert.False (shop.GetItemByID (2).isOwned);
         Assert.True (shop.GetItemByID (3).isOwned);
@@ -100,11 +100,11 @@ public class MenuTests {
     public void SkinIdZeroKeepsThePrefabsMaterials () {
         GameObject ball = Scene.StartRun ();
         MeshRenderer prefabGraphic = Scene.Field<MeshRenderer> (gm, "ballMr");
-        Assert.Same (prefabGraphic.sharedMaterial, Scene.Find ("BallGraphic").GetComponent<MeshRenderer> ().sharedMaterial);
-        Assert.Equal ("PlatformSkin", Scene.Find ("Paddle").GetComponent<MeshRenderer> ().materials[1].name);
+        Assert.Same (prefabGraphic.sharedMaterial, Host.Find ("BallGraphic").GetComponent<MeshRenderer> ().sharedMaterial);
+        Assert.Equal ("PlatformSkin", Host.Find ("Paddle").GetComponent<MeshRenderer> ().materials[1].name);
     }
 
-    static AudioSource Source (string name) => Scene.Find (name).GetComponent<AudioSource> ();
+    static AudioSource Source (string name) => Host.Find (name).GetComponent<AudioSource> ();
 
     [Fact]
     public void MusicPlaysAnOpeningThenItsLoopThenFadesOutIntoTheNextTrack () {
@@ -135,26 +135,26 @@ public class MenuTests {
         AudioMixer mixer = Scene.Field<AudioMixer> (music, "masterMixer");
         Action toggle = name == "Music" ? music.ToggleMusic : music.ToggleSfx;
         toggle ();
-        Assert.True (Scene.Find (name + "OffIcon").activeSelf);
-        Assert.False (Scene.Find (name + "OnIcon").activeSelf);
+        Assert.True (Host.Find (name + "OffIcon").activeSelf);
+        Assert.False (Host.Find (name + "OnIcon").activeSelf);
         Assert.Equal (1, PlayerPrefs.GetInt (name));
         Assert.True (mixer.GetFloat (name, out float level) && level == -80f);
         toggle ();
-        Assert.True (Scene.Find (name + "OnIcon").activeSelf);
+        Assert.True (Host.Find (name + "OnIcon").activeSelf);
         Assert.Equal (0, PlayerPrefs.GetInt (name));
         Assert.True (mixer.GetFloat (name, out level) && level == 0f);
 
         PlayerPrefs.SetInt (name, 1);
         gm.Restart ();
         Host.Frames (1);
-        Assert.True (Scene.Find (name + "OffIcon").activeSelf);
+        Assert.True (Host.Find (name + "OffIcon").activeSelf);
         Assert.True (Scene.Field<AudioMixer> (MusicManager.instance, "masterMixer").GetFloat (name, out level) && level == -80f);
     }
 
     [Fact]
     public void SettingsToggleAndSetDriveTheSettingsAnimators () {
         Scene.Load ();
-        Animator panel = Scene.Find ("SettingsPanel").GetComponent<Animator> (), button = Scene.Find ("SettingsButton").GetComponent<Animator> ();
+        Animator panel = Host.Find ("SettingsPanel").GetComponent<Animator> (), button = Host.Find ("SettingsButton").GetComponent<Animator> ();
         MusicManager.instance.ToggleSettings ();
         Assert.True (panel.GetBool ("State") && button.GetBool ("State"));
         MusicManager.instance.ToggleSettings ();
@@ -175,7 +175,7 @@ public class MenuTests {
     [Fact]
     public void TheCameraKeepsItsOffsetOnYAndZWithXAtZero () {
         Scene.StartRun ();
-        Transform shape = Scene.Find ("Shape").transform, camera = Scene.Find ("MainCamera").transform;
+        Transform shape = Host.Find ("Shape").transform, camera = Host.Find ("MainCamera").transform;
         shape.position = new Vector3 (5, 2, 30);
         Host.Frames (1);
         Assert.Equal (new Vector3 (0, 2 + 8, shape.position.z - 12), camera.position);
@@ -184,10 +184,10 @@ public class MenuTests {
     [Fact]
     public void TheBulletWallDestroysBulletsAndEmitsOneParticleWhereTheyWere () {
         GameObject ball = Scene.StartRun ();
-        GameObject wall = Scene.Find ("BulletWall");
+        GameObject wall = Host.Find ("BulletWall");
         GameObject bullet = UnityEngine.Object.Instantiate (Scene.Field<GameObject> (gm.platformScript, "projectilePrefab"));
         bullet.transform.position = new Vector3 (1, 1, 79);
-        ParticleSystem particles = Scene.Find ("BulletParticles").GetComponent<ParticleSystem> ();
+        ParticleSystem particles = Host.Find ("BulletParticles").GetComponent<ParticleSystem> ();
         Host.Collide (wall, ball);
         Assert.Equal (0, particles.particleCount);
         Host.Collide (wall, bullet);

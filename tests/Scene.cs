@@ -22,7 +22,6 @@ static class Scene {
         Host.Frames (1);
         return GameManager.instance.ballsList[0].gameObject;
     }
-    public static GameObject Find (string name) => Host.Find (name);
     public static string Text (string name) => Host.Find (name).GetComponent<TextMeshProUGUI> ().text;
     public static void Seconds (float seconds) => Host.Frames ((int) System.Math.Round (seconds / Time.deltaTime));
     /// <summary>A private field's value, as the inspector shows it.</summary>
